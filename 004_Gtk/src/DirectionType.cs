@@ -1,0 +1,11 @@
+namespace Gtk {
+
+	public enum DirectionType {
+		TabForward,
+		TabBackward,
+		Up,
+		Down,
+		Left,
+		Right,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Gtk {
+
+	public enum IconSize {
+		Invalid,
+		Menu,
+		SmallToolbar,
+		LargeToolbar,
+		Button,
+		Dnd,
+		Dialog,
+	}
+}

@@ -1,0 +1,7 @@
+namespace Gtk {
+
+	public enum Orientation {
+		Horizontal,
+		Vertical,
+	}
+}

@@ -1,0 +1,19 @@
+namespace Gdk {
+	using System;
+	using System.Runtime.InteropServices;
+
+	public class Pixmap : GLib.Object {
+		public Pixmap (IntPtr raw) : base (raw) {}
+
+		[DllImport("gdk-x11-2.0")]
+		static extern IntPtr gdk_pixmap_get_type ();
+
+		public static new GLib.GType GType {
+			get {
+				IntPtr raw_ret = gdk_pixmap_get_type ();
+				GLib.GType ret = new GLib.GType (raw_ret);
+				return ret;
+			}
+		}
+	}
+}
