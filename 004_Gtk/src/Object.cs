@@ -287,6 +287,17 @@ namespace GLib {
 		}
 
 		/// <summary>
+		/// The GType to create for this instance: gtype for a wrapper class, else the GType of the
+		/// managed subclass this is, registered as a child of its parent's.
+		/// </summary>
+		protected GType LookupGType (GType gtype)
+		{
+			if (GetType ().GetProperty ("GType", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly) != null)
+				return gtype;
+			return RegisterGType (GetType ());
+		}
+
+		/// <summary>
 		/// Makes callback the class handler of signal for gtype; the callback takes the signal's
 		/// instance and arguments in native form.
 		/// </summary>

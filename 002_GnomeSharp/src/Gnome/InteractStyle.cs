@@ -1,0 +1,8 @@
+namespace Gnome {
+
+	public enum InteractStyle {
+		None,
+		Errors,
+		Any,
+	}
+}

@@ -1,0 +1,8 @@
+namespace Gnome {
+
+	public enum SaveStyle {
+		Global,
+		Local,
+		Both,
+	}
+}

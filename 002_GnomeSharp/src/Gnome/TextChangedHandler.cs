@@ -1,0 +1,4 @@
+namespace Gnome {
+
+	public delegate void TextChangedHandler (object o, TextChangedArgs args);
+}
