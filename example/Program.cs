@@ -30,8 +30,44 @@ static class Program {
 	[DllImport ("libgobject-2.0.so.0")]
 	static extern uint g_signal_connect_data (IntPtr obj, string name, IntPtr handler, IntPtr data, IntPtr destroy, int flags);
 
+	/// <summary>
+	/// Runs each SQL text against the database file and prints each result.
+	/// </summary>
+	static void RunSql (string file, string[] texts)
+	{
+		Gda.Connection cnc = new Gda.Connection (new Gda.Client (), new Gda.ServerProvider (), file, null, null, Gda.ConnectionOptions.None);
+		cnc.Error += (o, e) => {
+			for (int i = 0; i < e.ErrorList.Count; i++)
+				Console.WriteLine ("error: " + ((Gda.Error) e.ErrorList [i]).Description);
+		};
+		foreach (string text in texts) {
+			Console.WriteLine ("> " + text);
+			GLib.List results = cnc.ExecuteCommand (new Gda.Command (text), new Gda.ParameterList ());
+			for (int m = 0; m < results.Count; m++) {
+				Gda.DataModel model = (Gda.DataModel) results [m];
+				if (model.NColumns == 0)
+					continue;
+				string[] cells = new string [model.NColumns];
+				for (int col = 0; col < cells.Length; col++)
+					cells [col] = model.GetColumnTitle (col);
+				Console.WriteLine (string.Join (" | ", cells));
+				for (int row = 0; row < model.NRows; row++) {
+					for (int col = 0; col < cells.Length; col++)
+						cells [col] = model.GetValueAt (col, row) ?? "NULL";
+					Console.WriteLine (string.Join (" | ", cells));
+				}
+			}
+		}
+		cnc.Close ();
+	}
+
+	/// <summary>
+	/// Usage: Example [database-file SQL...]
+	/// </summary>
 	static void Main (string[] args)
 	{
+		if (args.Length > 0)
+			RunSql (args [0], args [1..]);
 		gtk_init (IntPtr.Zero, IntPtr.Zero);
 		IntPtr window = gtk_window_new (0);
 		gtk_window_set_title (window, "Example");

@@ -1,0 +1,18 @@
+namespace Gda {
+
+	public enum ConnectionFeature {
+		Aggregates,
+		Blobs,
+		Indexes,
+		Inheritance,
+		Namespaces,
+		Procedures,
+		Sequences,
+		Sql,
+		Transactions,
+		Triggers,
+		Users,
+		Views,
+		XmlQueries,
+	}
+}

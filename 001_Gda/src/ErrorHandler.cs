@@ -1,0 +1,4 @@
+namespace Gda {
+
+	public delegate void ErrorHandler (object o, ErrorArgs args);
+}
