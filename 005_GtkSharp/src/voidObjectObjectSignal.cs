@@ -2,6 +2,8 @@ namespace GtkSharp {
 	using System;
 	using System.Runtime.InteropServices;
 
+	internal delegate void voidObjectObjectDelegate (nint arg0, nint arg1, int key);
+
 	/// <summary>
 	/// Connects one native signal on a widget and forwards it to a managed handler whose single
 	/// data argument is a wrapped object.

@@ -2,6 +2,8 @@ namespace GtkSharp {
 	using System;
 	using System.Runtime.InteropServices;
 
+	internal delegate void voidObjectOrientationScrollTypefloatDelegate (nint arg0, int arg1, int arg2, float arg3, int key);
+
 	/// <summary>
 	/// Connects a native signal that carries an orientation, a scroll type and a float to a managed
 	/// handler.

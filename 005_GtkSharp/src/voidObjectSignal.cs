@@ -2,6 +2,8 @@ namespace GtkSharp {
 	using System;
 	using System.Runtime.InteropServices;
 
+	internal delegate void voidObjectDelegate (nint arg0, int key);
+
 	/// <summary>
 	/// Forwards a native signal with no extra arguments to a plain EventHandler.
 	/// </summary>

@@ -2,6 +2,8 @@ namespace GtkSharp {
 	using System;
 	using System.Runtime.InteropServices;
 
+	internal delegate void voidObjectstringHTMLStreamDelegate (nint arg0, string arg1, ref Gtk.HTMLStream arg2, int key);
+
 	/// <summary>
 	/// Forwards a native signal carrying a string and an HTML stream to a managed handler.
 	/// </summary>

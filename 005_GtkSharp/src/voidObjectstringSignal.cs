@@ -2,6 +2,8 @@ namespace GtkSharp {
 	using System;
 	using System.Runtime.InteropServices;
 
+	internal delegate void voidObjectstringDelegate (nint arg0, string arg1, int key);
+
 	/// <summary>
 	/// Forwards a native signal carrying one string to a managed handler through SignalArgs.
 	/// </summary>

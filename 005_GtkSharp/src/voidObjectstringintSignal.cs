@@ -2,6 +2,8 @@ namespace GtkSharp {
 	using System;
 	using System.Runtime.InteropServices;
 
+	internal delegate void voidObjectstringintDelegate (nint arg0, string arg1, int arg2, int key);
+
 	/// <summary>
 	/// Forwards a native signal carrying a string and an int to a managed handler.
 	/// </summary>

@@ -2,6 +2,8 @@ namespace GtkSharp {
 	using System;
 	using System.Runtime.InteropServices;
 
+	internal delegate void voidObjectstringstringstringDelegate (nint arg0, string arg1, string arg2, string arg3, int key);
+
 	/// <summary>
 	/// Forwards a native signal carrying three strings to a managed handler.
 	/// </summary>

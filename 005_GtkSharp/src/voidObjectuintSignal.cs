@@ -2,6 +2,8 @@ namespace GtkSharp {
 	using System;
 	using System.Runtime.InteropServices;
 
+	internal delegate void voidObjectuintDelegate (nint arg0, uint arg1, int key);
+
 	/// <summary>
 	/// Forwards a native signal carrying one unsigned int to a managed handler.
 	/// </summary>

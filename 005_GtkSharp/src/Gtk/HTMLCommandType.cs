@@ -1,0 +1,14 @@
+namespace Gtk {
+
+	/// <summary>
+	/// The first of GtkHTML's editing commands.
+	/// </summary>
+	public enum HTMLCommandType {
+		Undo,
+		Redo,
+		Copy,
+		CopyAndDisableSelection,
+		Cut,
+		Paste,
+	}
+}

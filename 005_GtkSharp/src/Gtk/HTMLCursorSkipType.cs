@@ -1,0 +1,9 @@
+namespace Gtk {
+
+	public enum HTMLCursorSkipType {
+		One,
+		Word,
+		Page,
+		All,
+	}
+}

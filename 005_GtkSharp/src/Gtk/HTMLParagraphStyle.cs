@@ -1,0 +1,18 @@
+namespace Gtk {
+
+	public enum HTMLParagraphStyle {
+		Normal,
+		H1,
+		H2,
+		H3,
+		H4,
+		H5,
+		H6,
+		Address,
+		Pre,
+		Itemdotted,
+		Itemroman,
+		Itemdigit,
+		Itemalpha,
+	}
+}

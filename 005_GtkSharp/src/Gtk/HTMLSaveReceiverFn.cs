@@ -1,0 +1,5 @@
+namespace Gtk {
+	using System;
+
+	public delegate bool HTMLSaveReceiverFn (IntPtr engine, string data);
+}

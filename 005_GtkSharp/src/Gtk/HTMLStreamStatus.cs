@@ -1,0 +1,7 @@
+namespace Gtk {
+
+	public enum HTMLStreamStatus {
+		Ok,
+		Error,
+	}
+}

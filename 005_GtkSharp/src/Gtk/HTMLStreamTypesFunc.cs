@@ -1,0 +1,4 @@
+namespace Gtk {
+
+	public delegate string HTMLStreamTypesFunc (Gtk.HTMLStream stream);
+}
