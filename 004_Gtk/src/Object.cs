@@ -195,8 +195,11 @@ namespace GLib {
 			lock (Objects) {
 				WeakReference wr;
 				if (Objects.TryGetValue (o, out wr) && wr.Target is Object live) {
-					if (owned)
+					// The wrapper keeps one handed reference at most.
+					if (owned && live.owned)
 						g_object_unref (o);
+					else if (owned)
+						live.owned = true;
 					return live;
 				}
 			}
@@ -277,7 +280,7 @@ namespace GLib {
 				GTypeInfo info = new GTypeInfo ();
 				info.class_size = (ushort) query.class_size;
 				info.instance_size = (ushort) query.instance_size;
-				string name = "__gtksharp_" + type.FullName.Replace ('.', '_').Replace ('+', '_');
+				string name = "__gtksharp_" + System.Text.RegularExpressions.Regex.Replace (type.FullName, "[^A-Za-z0-9_]", "_");
 				IntPtr gtype = g_type_from_name (name);
 				if (gtype == IntPtr.Zero)
 					gtype = g_type_register_static (parent, name, ref info, 0);
