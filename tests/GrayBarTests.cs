@@ -35,10 +35,12 @@ public class GrayBarTests {
 	}
 
 	[Fact]
-	public void WrapperIsFoundAgainByItsHandle ()
+	public void HiddenIconStaysHiddenWhenTheWindowShowsAll ()
 	{
-		GrayBar bar = new GrayBar ("x");
-		Assert.Same (bar, GLib.Object.GetObject (bar.Handle));
-		Assert.Null (GLib.Object.GetObject (IntPtr.Zero));
+		GrayBar bar = new GrayBar ("Orders");
+		bar.SetIconFromStock ("gtk-dialog-info", Gtk.IconSize.Dialog);
+		bar.ShowIcon = false;
+		Gui.Show (bar.Handle);
+		Assert.True (Gui.SizeOf (bar.Handle).Height < 48);
 	}
 }
