@@ -231,10 +231,11 @@ namespace GLib {
 		static void ScanAssemblies ()
 		{
 			Assembly runtime = typeof (Object).Assembly;
+			string runtime_name = runtime.GetName ().Name;
 			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies ()) {
 				if (!ScannedAssemblies.Add (asm))
 					continue;
-				if (asm != runtime && Array.Find (asm.GetReferencedAssemblies (), n => n.Name == runtime.GetName ().Name) == null)
+				if (asm != runtime && Array.Find (asm.GetReferencedAssemblies (), n => n.Name == runtime_name) == null)
 					continue;
 				System.Type[] types;
 				try {
@@ -245,7 +246,7 @@ namespace GLib {
 				foreach (System.Type t in types) {
 					if (!t.IsSubclassOf (typeof (Object)) && t != typeof (Object))
 						continue;
-					PropertyInfo pi = t.GetProperty ("GType", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly);
+					PropertyInfo pi = DeclaredGType (t);
 					if (pi == null || pi.PropertyType != typeof (GType))
 						continue;
 					try {
@@ -260,21 +261,39 @@ namespace GLib {
 		}
 
 		/// <summary>
+		/// The static GType property that a wrapper class declares itself; null for a managed
+		/// subclass.
+		/// </summary>
+		static PropertyInfo DeclaredGType (System.Type type)
+		{
+			return type.GetProperty ("GType", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly);
+		}
+
+		/// <summary>
+		/// The GType that type is mapped to, else zero.
+		/// </summary>
+		static IntPtr MappedGType (System.Type type)
+		{
+			foreach (KeyValuePair<IntPtr, System.Type> pair in Types)
+				if (pair.Value == type)
+					return pair.Key;
+			return IntPtr.Zero;
+		}
+
+		/// <summary>
 		/// Registers a GType for a managed subclass, as a child of its nearest wrapped parent's
 		/// GType, so that the subclass can override its parent's signal handlers.
 		/// </summary>
 		protected static GType RegisterGType (System.Type type)
 		{
 			lock (Types) {
-				foreach (KeyValuePair<IntPtr, System.Type> pair in Types)
-					if (pair.Value == type)
-						return new GType (pair.Key);
+				IntPtr registered = MappedGType (type);
+				if (registered != IntPtr.Zero)
+					return new GType (registered);
 				ScanAssemblies ();
 				IntPtr parent = IntPtr.Zero;
 				for (System.Type t = type.BaseType; parent == IntPtr.Zero; t = t.BaseType)
-					foreach (KeyValuePair<IntPtr, System.Type> pair in Types)
-						if (pair.Value == t)
-							parent = pair.Key;
+					parent = MappedGType (t);
 				GTypeQuery query;
 				g_type_query (parent, out query);
 				GTypeInfo info = new GTypeInfo ();
@@ -295,7 +314,7 @@ namespace GLib {
 		/// </summary>
 		protected GType LookupGType (GType gtype)
 		{
-			if (GetType ().GetProperty ("GType", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly) != null)
+			if (DeclaredGType (GetType ()) != null)
 				return gtype;
 			return RegisterGType (GetType ());
 		}
