@@ -91,12 +91,22 @@ gda_data_model_get_value_at (GdaDataModel *model, int col, int row)
 	return g_ptr_array_index ((GPtrArray *) g_ptr_array_index (model->rows, row), col);
 }
 
+/* Steps stmt through: a model of its columns and rows, with sqlite3_step's last answer in rc. */
 static GdaDataModel *
-new_model (void)
+step_into_model (sqlite3_stmt *stmt, int *rc)
 {
 	GdaDataModel *model = g_object_new (gda_data_model_get_type (), NULL);
+
 	model->columns = g_ptr_array_new_with_free_func (g_free);
 	model->rows = g_ptr_array_new_with_free_func ((GDestroyNotify) g_ptr_array_unref);
+	for (int i = 0; i < sqlite3_column_count (stmt); i++)
+		g_ptr_array_add (model->columns, g_strdup (sqlite3_column_name (stmt, i)));
+	while ((*rc = sqlite3_step (stmt)) == SQLITE_ROW) {
+		GPtrArray *row = g_ptr_array_new_with_free_func (g_free);
+		for (int i = 0; i < sqlite3_column_count (stmt); i++)
+			g_ptr_array_add (row, g_strdup ((const char *) sqlite3_column_text (stmt, i)));
+		g_ptr_array_add (model->rows, row);
+	}
 	return model;
 }
 
@@ -300,23 +310,13 @@ run (GdaConnection *cnc, const char *sql, gboolean single, int *changes)
 		return NULL;
 	while (tail && *tail) {
 		sqlite3_stmt *stmt = NULL;
-		GdaDataModel *model;
 		int rc;
 
 		if (sqlite3_prepare_v2 (cnc->db, tail, -1, &stmt, &tail) != SQLITE_OK)
 			goto failed;
 		if (!stmt)	/* only blanks or a comment were left */
 			break;
-		model = new_model ();
-		models = g_list_append (models, model);
-		for (int i = 0; i < sqlite3_column_count (stmt); i++)
-			g_ptr_array_add (model->columns, g_strdup (sqlite3_column_name (stmt, i)));
-		while ((rc = sqlite3_step (stmt)) == SQLITE_ROW) {
-			GPtrArray *row = g_ptr_array_new_with_free_func (g_free);
-			for (int i = 0; i < sqlite3_column_count (stmt); i++)
-				g_ptr_array_add (row, g_strdup ((const char *) sqlite3_column_text (stmt, i)));
-			g_ptr_array_add (model->rows, row);
-		}
+		models = g_list_append (models, step_into_model (stmt, &rc));
 		if (!sqlite3_stmt_readonly (stmt))
 			*changes += sqlite3_changes (cnc->db);
 		sqlite3_finalize (stmt);
@@ -443,6 +443,7 @@ gda_connection_get_schema (GdaConnection *cnc, int schema, GdaParameterList *par
 		: schema == SCHEMA_INDEXES ? "index" : schema == SCHEMA_TRIGGERS ? "trigger" : NULL;
 	sqlite3_stmt *stmt = NULL;
 	GdaDataModel *model;
+	int rc;
 
 	if (!type || !check_open (cnc))
 		return NULL;
@@ -452,13 +453,7 @@ gda_connection_get_schema (GdaConnection *cnc, int schema, GdaParameterList *par
 		return NULL;
 	}
 	sqlite3_bind_text (stmt, 1, type, -1, SQLITE_STATIC);
-	model = new_model ();
-	g_ptr_array_add (model->columns, g_strdup ("name"));
-	while (sqlite3_step (stmt) == SQLITE_ROW) {
-		GPtrArray *row = g_ptr_array_new_with_free_func (g_free);
-		g_ptr_array_add (row, g_strdup ((const char *) sqlite3_column_text (stmt, 0)));
-		g_ptr_array_add (model->rows, row);
-	}
+	model = step_into_model (stmt, &rc);
 	sqlite3_finalize (stmt);
 	return model;
 }
