@@ -1,8 +1,9 @@
 /* Stand-in for libgnomeui 2 (no longer in Debian): the icon text item, GnomeIconTextItem, a real
  * GnomeCanvasItem subclass on Debian's libgnomecanvas2. It lays out its text with Pango, wrapped
- * to its width, draws it (highlighted while selected), and edits it through a GtkEntry. Only the
- * functions that Gnome.IconTextItem imports are here. */
+ * to its width, draws it (highlighted while selected), and edits it through a GtkEntry that takes
+ * the keys typed on the canvas. Only the functions that Gnome.IconTextItem imports are here. */
 #include <string.h>
+#include <gdk/gdkkeysyms.h>
 #include <libgnomecanvas/libgnomecanvas.h>
 
 typedef struct {
@@ -35,7 +36,8 @@ G_DEFINE_TYPE (GnomeIconTextItem, gnome_icon_text_item, GNOME_TYPE_CANVAS_ITEM)
 
 #define ITI(o) ((GnomeIconTextItem *) (o))
 
-/* Lays the text out again; width_changed and height_changed tell of a new laid-out size. */
+/* Lays the text out again, the editor's while editing; width_changed and height_changed tell of a
+ * new laid-out size. */
 static void
 layout_text (GnomeIconTextItem *iti)
 {
@@ -54,7 +56,10 @@ layout_text (GnomeIconTextItem *iti)
 		pango_font_description_free (desc);
 	}
 	pango_layout_set_width (iti->layout, iti->width > 0 ? iti->width * PANGO_SCALE : -1);
-	pango_layout_set_text (iti->layout, iti->text ? iti->text : "", -1);
+	if (iti->entry)
+		pango_layout_set_text (iti->layout, gtk_entry_get_text (GTK_ENTRY (iti->entry)), -1);
+	else
+		pango_layout_set_text (iti->layout, iti->text ? iti->text : "", -1);
 	pango_layout_get_pixel_extents (iti->layout, NULL, &rect);
 	iti->text_width = rect.width;
 	iti->text_height = rect.height;
@@ -124,16 +129,41 @@ gnome_icon_text_item_bounds (GnomeCanvasItem *item, double *x1, double *y1, doub
 	*y2 = iti->y + iti->text_height;
 }
 
-/* The default editing_stopped handler puts the editor away. */
+/* The default editing_stopped handler puts the editor away and shows the item's own text again. */
 static void
 gnome_icon_text_item_real_editing_stopped (GnomeIconTextItem *iti)
 {
 	if (iti->entry) {
-		gtk_widget_destroy (iti->entry);
+		gtk_widget_destroy (gtk_widget_get_toplevel (iti->entry));
 		g_object_unref (iti->entry);
 		iti->entry = NULL;
 	}
-	gnome_canvas_item_request_update (GNOME_CANVAS_ITEM (iti));
+	if (iti->layout)
+		layout_text (iti);
+}
+
+void gnome_icon_text_item_stop_editing (GnomeIconTextItem *iti, gboolean accept);
+
+/* While editing, a key pressed on the canvas goes to the editor, and Escape cancels. */
+static gboolean
+gnome_icon_text_item_event (GnomeCanvasItem *item, GdkEvent *event)
+{
+	GtkWidget *entry = ITI (item)->entry;
+
+	if (!entry || event->type != GDK_KEY_PRESS)
+		return FALSE;
+	if (event->key.keyval == GDK_Escape) {
+		gnome_icon_text_item_stop_editing (ITI (item), FALSE);
+		return TRUE;
+	}
+	return gtk_widget_event (entry, event);
+}
+
+/* Return in the editor accepts. */
+static void
+entry_activated (GtkEntry *entry, GnomeIconTextItem *iti)
+{
+	gnome_icon_text_item_stop_editing (iti, TRUE);
 }
 
 static void
@@ -141,11 +171,11 @@ gnome_icon_text_item_dispose (GObject *object)
 {
 	GnomeIconTextItem *iti = ITI (object);
 
-	gnome_icon_text_item_real_editing_stopped (iti);
 	if (iti->layout) {
 		g_object_unref (iti->layout);
 		iti->layout = NULL;
 	}
+	gnome_icon_text_item_real_editing_stopped (iti);
 	G_OBJECT_CLASS (gnome_icon_text_item_parent_class)->dispose (object);
 }
 
@@ -177,6 +207,7 @@ gnome_icon_text_item_class_init (GnomeIconTextItemClass *klass)
 	item_class->draw = gnome_icon_text_item_draw;
 	item_class->point = gnome_icon_text_item_point;
 	item_class->bounds = gnome_icon_text_item_bounds;
+	item_class->event = gnome_icon_text_item_event;
 	klass->editing_stopped = gnome_icon_text_item_real_editing_stopped;
 
 #define SLOT(member) G_STRUCT_OFFSET (GnomeIconTextItemClass, member)
@@ -240,7 +271,14 @@ gnome_icon_text_item_start_editing (GnomeIconTextItem *iti)
 	if (!iti->is_editable || iti->entry)
 		return;
 	iti->entry = g_object_ref_sink (gtk_entry_new ());
+	/* a window of its own, never shown, lets the editor be realized to take keys */
+	gtk_container_add (GTK_CONTAINER (gtk_window_new (GTK_WINDOW_POPUP)), iti->entry);
+	gtk_widget_realize (iti->entry);
 	gtk_entry_set_text (GTK_ENTRY (iti->entry), iti->text ? iti->text : "");
+	gtk_editable_set_position (GTK_EDITABLE (iti->entry), -1);
+	g_signal_connect_swapped (iti->entry, "changed", G_CALLBACK (layout_text), iti);
+	g_signal_connect (iti->entry, "activate", G_CALLBACK (entry_activated), iti);
+	gnome_canvas_item_grab_focus (GNOME_CANVAS_ITEM (iti));
 	g_signal_emit (iti, signals[EDITING_STARTED], 0);
 }
 
@@ -261,7 +299,6 @@ gnome_icon_text_item_stop_editing (GnomeIconTextItem *iti, gboolean accept)
 			iti->text = old;
 		} else
 			g_free (old);
-		layout_text (iti);
 	}
 	g_signal_emit (iti, signals[EDITING_STOPPED], 0);
 }

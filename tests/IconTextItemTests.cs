@@ -8,6 +8,8 @@ public class IconTextItemTests {
 
 	[DllImport ("libgtk-x11-2.0.so.0")]
 	static extern void gtk_entry_set_text (IntPtr entry, string text);
+	[DllImport ("libgtk-x11-2.0.so.0")]
+	static extern bool gtk_test_widget_send_key (IntPtr widget, uint keyval, int modifiers);
 
 	Canvas canvas;
 
@@ -23,6 +25,41 @@ public class IconTextItemTests {
 		item.StartEditing ();
 		gtk_entry_set_text (((GLib.Object) item.Editable).Handle, text);
 		item.StopEditing (accept);
+	}
+
+	void Type (params uint[] keyvals)
+	{
+		foreach (uint keyval in keyvals)
+			Assert.True (gtk_test_widget_send_key (canvas.Handle, keyval, 0));
+		Gui.Iterate ();
+	}
+
+	const uint Return = 0xff0d, Escape = 0xff1b;
+
+	[Fact]
+	public void KeysTypedOnTheCanvasWhileEditingGoToTheEditor ()
+	{
+		IconTextItem item = new IconTextItem (canvas.Root);
+		item.Configure (10, 10, 120, "Sans 12", "draft", true, false);
+		item.Select (true);
+		int widths = 0, stopped = 0;
+		item.WidthChanged += (o, a) => widths++;
+		item.EditingStopped += (o, a) => stopped++;
+
+		item.StartEditing ();
+		Type ('e', 'd', ' ', 'v', '2');
+		Assert.Equal ("draft", item.Text);
+		Assert.True (widths > 0, "what is typed is laid out");
+		Type (Return);
+		Assert.Equal ("drafted v2", item.Text);
+		Assert.Equal (1, stopped);
+		Assert.Null (item.Editable);
+
+		item.StartEditing ();
+		Type ('x', Escape);
+		Assert.Equal ("drafted v2", item.Text);
+		Assert.Equal (2, stopped);
+		Assert.Null (item.Editable);
 	}
 
 	[Fact]
@@ -58,7 +95,7 @@ public class IconTextItemTests {
 		item.StopEditing (true);
 		Assert.Equal ("a much longer name for the report.txt", item.Text);
 		Assert.Null (item.Editable);
-		Assert.Equal (new[] { "editing", "text a much longer name for the report.txt", "width", "height", "edited" }, events);
+		Assert.Equal (new[] { "editing", "width", "height", "text a much longer name for the report.txt", "edited" }, events);
 
 		refuse = true;
 		Edit (item, "refused", true);
