@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using Gda;
 using Xunit;
 
@@ -176,9 +177,12 @@ public class ConnectionTests : IDisposable {
 	public void SubclassOnErrorRunsAndChainsToTheParentHandler ()
 	{
 		LoggingConnection cnc = new LoggingConnection ();
+		int refs = Marshal.ReadInt32 (cnc.Handle, IntPtr.Size);
 		cnc.AddError (new Error ("first"));
 		Assert.Equal (new[] { 1 }, cnc.Seen);
 		// the parent's handler keeps the errors
 		Assert.Equal ("first", ((Error) cnc.Errors [0]).Description);
+		// chaining leaves no reference to the connection behind
+		Assert.Equal (refs, Marshal.ReadInt32 (cnc.Handle, IntPtr.Size));
 	}
 }

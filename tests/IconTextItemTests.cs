@@ -135,6 +135,7 @@ public class IconTextItemTests {
 		TrackedItem item = new TrackedItem (canvas.Root);
 		Assert.NotEqual (IconTextItem.GType.Val, Marshal.ReadIntPtr (Marshal.ReadIntPtr (item.Handle)));
 		item.Configure (0, 0, 80, "Sans 10", "yes", true, false);
+		int refs = Marshal.ReadInt32 (item.Handle, IntPtr.Size);
 
 		Edit (item, "no", true);
 		Assert.Equal ("yes", item.Text);
@@ -142,6 +143,7 @@ public class IconTextItemTests {
 		Assert.Equal ("maybe", item.Text);
 		Assert.Equal (2, item.Changed);
 		Assert.Equal (2, item.Stopped);
+		Assert.Equal (refs, Marshal.ReadInt32 (item.Handle, IntPtr.Size));
 		// the parent's editing_stopped handler put the editor away
 		Assert.Null (item.Editable);
 	}

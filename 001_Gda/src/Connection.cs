@@ -103,6 +103,9 @@ namespace Gda {
 			vals [1] = new GLib.Value((object) error_list);
 			inst_and_params.Append (vals [1]);
 			g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
+			foreach (GLib.Value v in vals)
+				v.Dispose ();
+			inst_and_params.Dispose ();
 		}
 		
 		delegate void ErrorDelegate (IntPtr cnc, IntPtr error_list);
@@ -384,7 +387,7 @@ namespace Gda {
 		[DllImport("gda-2")]
 		static extern bool gda_connection_create_blob(IntPtr raw, ref Gda.Blob blob);
 
-		public bool CreateBlob(Gda.Blob blob) {
+		public bool CreateBlob(ref Gda.Blob blob) {
 			bool raw_ret = gda_connection_create_blob(Handle, ref blob);
 			bool ret = raw_ret;
 			return ret;

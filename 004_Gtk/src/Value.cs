@@ -5,7 +5,7 @@ namespace GLib {
 	/// <summary>
 	/// A native GValue, held in memory of its own so that Handle can be handed to native calls.
 	/// </summary>
-	public class Value {
+	public class Value : IDisposable {
 
 		IntPtr handle;
 
@@ -17,6 +17,9 @@ namespace GLib {
 
 		[DllImport("libgobject-2.0-0.dll")]
 		static extern void g_value_set_pointer (IntPtr value, IntPtr ptr);
+
+		[DllImport("libgobject-2.0-0.dll")]
+		static extern void g_value_unset (IntPtr value);
 
 		[DllImport("libgobject-2.0-0.dll")]
 		static extern bool g_value_get_boolean (IntPtr value);
@@ -54,6 +57,16 @@ namespace GLib {
 			get {
 				return handle;
 			}
+		}
+
+		/// <summary>
+		/// Releases what the value holds, such as its reference to an object, and its memory.
+		/// </summary>
+		public void Dispose ()
+		{
+			g_value_unset (handle);
+			Marshal.FreeHGlobal (handle);
+			handle = IntPtr.Zero;
 		}
 
 		public static explicit operator bool (Value val)

@@ -6,7 +6,7 @@ namespace GLib {
 	/// A native GValueArray: the values lie one after another, as a signal's instance and
 	/// parameters do.
 	/// </summary>
-	public class ValueArray {
+	public class ValueArray : IDisposable {
 
 		IntPtr handle;
 
@@ -15,6 +15,9 @@ namespace GLib {
 
 		[DllImport("libgobject-2.0-0.dll")]
 		static extern IntPtr g_value_array_append (IntPtr array, IntPtr value);
+
+		[DllImport("libgobject-2.0-0.dll")]
+		static extern void g_value_array_free (IntPtr array);
 
 		public ValueArray (uint n_prealloced)
 		{
@@ -27,6 +30,15 @@ namespace GLib {
 		public void Append (GLib.Value val)
 		{
 			g_value_array_append (handle, val.Handle);
+		}
+
+		/// <summary>
+		/// Frees the array and releases what its copies hold.
+		/// </summary>
+		public void Dispose ()
+		{
+			g_value_array_free (handle);
+			handle = IntPtr.Zero;
 		}
 
 		/// <summary>

@@ -180,6 +180,9 @@ namespace Gnome {
 		vals [0] = new GLib.Value ((GLib.Object) this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
+		foreach (GLib.Value v in vals)
+			v.Dispose ();
+		inst_and_params.Dispose ();
 	}
 
 	private static SelectionStartedDelegate SelectionStartedCallback;
@@ -232,6 +235,9 @@ namespace Gnome {
 		vals [0] = new GLib.Value ((GLib.Object) this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
+		foreach (GLib.Value v in vals)
+			v.Dispose ();
+		inst_and_params.Dispose ();
 	}
 
 	private static WidthChangedDelegate WidthChangedCallback;
@@ -283,6 +289,9 @@ namespace Gnome {
 		vals [0] = new GLib.Value ((GLib.Object) this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
+		foreach (GLib.Value v in vals)
+			v.Dispose ();
+		inst_and_params.Dispose ();
 	}
 
 	private static EditingStoppedDelegate EditingStoppedCallback;
@@ -331,6 +340,9 @@ namespace Gnome {
 		vals [0] = new GLib.Value ((GLib.Object) this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
+		foreach (GLib.Value v in vals)
+			v.Dispose ();
+		inst_and_params.Dispose ();
 	}
 
 	private static HeightChangedDelegate HeightChangedCallback;
@@ -379,6 +391,9 @@ namespace Gnome {
 		vals [0] = new GLib.Value ((GLib.Object) this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
+		foreach (GLib.Value v in vals)
+			v.Dispose ();
+		inst_and_params.Dispose ();
 	}
 
 	private static SelectionStoppedDelegate SelectionStoppedCallback;
@@ -427,6 +442,9 @@ namespace Gnome {
 		vals [0] = new GLib.Value ((GLib.Object) this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
+		foreach (GLib.Value v in vals)
+			v.Dispose ();
+		inst_and_params.Dispose ();
 	}
 
 	private static TextChangedDelegate TextChangedCallback;
@@ -485,6 +503,9 @@ namespace Gnome {
 		vals [0] = new GLib.Value ((GLib.Object) this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, ret.Handle);
+		foreach (GLib.Value v in vals)
+			v.Dispose ();
+		inst_and_params.Dispose ();
 		bool defRet = (bool) ret;
 		return defRet;
 	}
