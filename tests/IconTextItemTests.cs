@@ -135,13 +135,16 @@ public class IconTextItemTests {
 		TrackedItem item = new TrackedItem (canvas.Root);
 		Assert.NotEqual (IconTextItem.GType.Val, Marshal.ReadIntPtr (Marshal.ReadIntPtr (item.Handle)));
 		item.Configure (0, 0, 80, "Sans 10", "yes", true, false);
-		int refs = Marshal.ReadInt32 (item.Handle, IntPtr.Size);
+		int handled = 0, refs = Marshal.ReadInt32 (item.Handle, IntPtr.Size);
+		item.TextChanged += (o, a) => handled++;
 
 		Edit (item, "no", true);
 		Assert.Equal ("yes", item.Text);
 		Edit (item, "maybe", true);
 		Assert.Equal ("maybe", item.Text);
 		Assert.Equal (2, item.Changed);
+		// a handler runs before the class handler that refuses "no"
+		Assert.Equal (2, handled);
 		Assert.Equal (2, item.Stopped);
 		Assert.Equal (refs, Marshal.ReadInt32 (item.Handle, IntPtr.Size));
 		// the parent's editing_stopped handler put the editor away

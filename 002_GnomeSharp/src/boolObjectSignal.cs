@@ -38,10 +38,11 @@ using System.Runtime.InteropServices;
 
 		    _raw = raw;
 
-		    // The flags value 1 and the per-instance key are passed through, so the key comes back
+		    // The flags value 0 runs the handler before the default handler, so its answer counts
+		    // even where the default would mark the signal handled. The per-instance key comes back
 		    // as the callback's last argument and identifies this instance.
 		    _HandlerID = g_signal_connect_data (raw, name, _Delegate, _key, 
-			IntPtr.Zero, 1);
+			IntPtr.Zero, 0);
 		}
 
 		static bool boolObjectCallback (IntPtr arg0, int key)

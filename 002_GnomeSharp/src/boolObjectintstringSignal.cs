@@ -38,7 +38,7 @@ using System.Runtime.InteropServices;
 		    _raw = raw;
 
 		    _HandlerID = g_signal_connect_data (raw, name, _Delegate, _key, 
-			IntPtr.Zero, 1);
+			IntPtr.Zero, 0);
 		}
 
 		/// <summary>

@@ -175,10 +175,10 @@ namespace GtkSharp {
 			if (_Delegate == null)
 				_Delegate = new boolObjectHTMLCommandTypeDelegate (boolObjectHTMLCommandTypeCallback);
 			_raw = raw;
-			// The key is passed as the user-data pointer and the last argument of 1 connects the
-			// handler to run after the default handler; zero is passed for the destroy notify, so
+			// The key is passed as the user-data pointer and the last argument of 0 connects the
+			// handler to run before the default handler; zero is passed for the destroy notify, so
 			// nothing is freed on disconnect.
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 0);
 		}
 
 		/// <summary>
@@ -237,7 +237,7 @@ namespace GtkSharp {
 			if (_Delegate == null)
 				_Delegate = new boolObjectObjectDelegate (boolObjectObjectCallback);
 			_raw = raw;
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 0);
 		}
 
 		static bool boolObjectObjectCallback (IntPtr arg0, IntPtr arg1, int key)
