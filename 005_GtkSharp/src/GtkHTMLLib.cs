@@ -178,7 +178,7 @@ namespace GtkSharp {
 			// The key is passed as the user-data pointer and the last argument of 0 connects the
 			// handler to run before the default handler; zero is passed for the destroy notify, so
 			// nothing is freed on disconnect.
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 0);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 0);
 		}
 
 		/// <summary>
@@ -237,7 +237,7 @@ namespace GtkSharp {
 			if (_Delegate == null)
 				_Delegate = new boolObjectObjectDelegate (boolObjectObjectCallback);
 			_raw = raw;
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 0);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 0);
 		}
 
 		static bool boolObjectObjectCallback (IntPtr arg0, IntPtr arg1, int key)
@@ -289,7 +289,7 @@ namespace GtkSharp {
 			if (_Delegate == null)
 				_Delegate = new voidObjectColorDelegate (voidObjectColorCallback);
 			_raw = raw;
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 		}
 
 		/// <summary>
@@ -339,7 +339,7 @@ namespace GtkSharp {
 			if (_Delegate == null)
 				_Delegate = new voidObjectDirectionTypeHTMLCursorSkipTypeDelegate (voidObjectDirectionTypeHTMLCursorSkipTypeCallback);
 			_raw = raw;
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 		}
 
 		/// <summary>
@@ -390,7 +390,7 @@ namespace GtkSharp {
 			if (_Delegate == null)
 				_Delegate = new voidObjectHTMLFontStyleDelegate (voidObjectHTMLFontStyleCallback);
 			_raw = raw;
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 		}
 
 		/// <summary>
@@ -440,7 +440,7 @@ namespace GtkSharp {
 			if (_Delegate == null)
 				_Delegate = new voidObjectHTMLParagraphAlignmentDelegate (voidObjectHTMLParagraphAlignmentCallback);
 			_raw = raw;
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 		}
 
 		static void voidObjectHTMLParagraphAlignmentCallback (IntPtr arg0, int arg1, int key)
@@ -486,7 +486,7 @@ namespace GtkSharp {
 			if (_Delegate == null)
 				_Delegate = new voidObjectHTMLParagraphStyleDelegate (voidObjectHTMLParagraphStyleCallback);
 			_raw = raw;
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 		}
 
 		static void voidObjectHTMLParagraphStyleCallback (IntPtr arg0, int arg1, int key)
@@ -532,7 +532,7 @@ namespace GtkSharp {
 			if (_Delegate == null)
 				_Delegate = new voidObjectObjectObjectintintDelegate (voidObjectObjectObjectintintCallback);
 			_raw = raw;
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr (0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 		}
 
 		/// <summary>

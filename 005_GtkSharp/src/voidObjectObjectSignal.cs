@@ -34,7 +34,7 @@ namespace GtkSharp {
 			_raw = raw;
 			// The key goes in as user data so the shared static callback can find this instance
 			// again in _Instances.
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr(0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 
 		}
 

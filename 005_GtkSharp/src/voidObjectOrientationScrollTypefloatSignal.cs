@@ -34,7 +34,7 @@ namespace GtkSharp {
 			_raw = raw;
 			// _key is the native user data, and the static callback uses it to look up this
 			// instance.
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr(0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 
 		}
 

@@ -32,7 +32,7 @@ namespace GtkSharp {
 				_Delegate = new voidObjectDelegate(voidObjectCallback);
 			_raw = raw;
 			// The key passed here is what the callback receives to find this instance.
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr(0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 
 		}
 

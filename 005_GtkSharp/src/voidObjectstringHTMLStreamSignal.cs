@@ -32,7 +32,7 @@ namespace GtkSharp {
 				_Delegate = new voidObjectstringHTMLStreamDelegate(voidObjectstringHTMLStreamCallback);
 			_raw = raw;
 			// _key travels as user data and lets the static callback recover this instance.
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr(0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 
 		}
 

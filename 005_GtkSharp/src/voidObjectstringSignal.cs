@@ -32,7 +32,7 @@ namespace GtkSharp {
 				_Delegate = new voidObjectstringDelegate(voidObjectstringCallback);
 			_raw = raw;
 			// The key sent as user data is how the static callback finds this instance.
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr(0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 
 		}
 

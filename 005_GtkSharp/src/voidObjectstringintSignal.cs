@@ -33,7 +33,7 @@ namespace GtkSharp {
 			_raw = raw;
 			// _key is passed as the native user data, and the callback uses it to find this
 			// instance.
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr(0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 
 		}
 

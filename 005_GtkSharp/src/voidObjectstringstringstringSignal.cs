@@ -31,7 +31,7 @@ namespace GtkSharp {
 				_Delegate = new voidObjectstringstringstringDelegate(voidObjectstringstringstringCallback);
 			_raw = raw;
 			// The key passed here is what the static callback receives to look up this instance.
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr(0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 
 		}
 

@@ -33,7 +33,7 @@ namespace GtkSharp {
 			_raw = raw;
 			// The key goes to native code as user data so the callback can find this instance in
 			// _Instances.
-			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, new IntPtr(0), 1);
+			_HandlerID = g_signal_connect_data(raw, name, _Delegate, _key, IntPtr.Zero, 1);
 
 		}
 
