@@ -100,7 +100,7 @@ namespace Gda {
 			GLib.Value[] vals = new GLib.Value [1 + 1];
 			vals [0] = new GLib.Value(this);
 			inst_and_params.Append (vals [0]);
-			vals [1] = new GLib.Value((object) error_list);
+			vals [1] = new GLib.Value(error_list);
 			inst_and_params.Append (vals [1]);
 			g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
 			foreach (GLib.Value v in vals)

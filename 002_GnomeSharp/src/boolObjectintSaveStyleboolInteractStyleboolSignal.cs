@@ -55,11 +55,11 @@ using System.Runtime.InteropServices;
 		// The five values are stored in native order, with the two enum arguments cast from int to
 		// their managed types.
 		args.Args = new object[5];
-		args.Args[0] = (int) arg1;
+		args.Args[0] = arg1;
 		args.Args[1] = (Gnome.SaveStyle) arg2;
-		args.Args[2] = (bool) arg3;
+		args.Args[2] = arg3;
 		args.Args[3] = (Gnome.InteractStyle) arg4;
-		args.Args[4] = (bool) arg5;	
+		args.Args[4] = arg5;	
 		    object[] parms = new object[2];
 		    parms [0] = signal._obj;
 		    parms [1] = args;

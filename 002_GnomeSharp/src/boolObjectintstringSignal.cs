@@ -53,7 +53,7 @@ using System.Runtime.InteropServices;
 		    boolObjectintstringSignal signal = (boolObjectintstringSignal) _Instances[key];
 		    GtkSharp.SignalArgs args = (GtkSharp.SignalArgs) System.Activator.CreateInstance(signal._argstype);
 		args.Args = new object[2];
-		args.Args[0] = (int) arg1;
+		args.Args[0] = arg1;
 		args.Args[1] = arg2;	
 		    object[] parms = new object[2];
 		    parms [0] = signal._obj;

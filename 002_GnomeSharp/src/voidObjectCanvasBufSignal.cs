@@ -52,7 +52,7 @@ using System.Runtime.InteropServices;
 		    GtkSharp.SignalArgs args = (GtkSharp.SignalArgs) System.Activator.CreateInstance(signal._argstype);
 		args.Args = new object[1];
 		// Changes the handler makes to Args[0] are not written back to the native buffer.
-		args.Args[0] = (Gnome.CanvasBuf) arg1;	
+		args.Args[0] = arg1;	
 		    object[] parms = new object[2];
 		    parms [0] = signal._obj;
 		    parms [1] = args;

@@ -55,7 +55,7 @@ using System.Runtime.InteropServices;
 		args.Args = new object[2];
 		// The raw int is cast to DirectionType, and values outside the enum are kept as they are.
 		args.Args[0] = (Gtk.DirectionType) arg1;
-		args.Args[1] = (bool) arg2;	
+		args.Args[1] = arg2;	
 		    object[] parms = new object[2];
 		    parms [0] = signal._obj;
 		    parms [1] = args;

@@ -59,10 +59,10 @@ using System.Runtime.InteropServices;
 		if (arg1 == IntPtr.Zero) args.Args[0] = null;
 		else args.Args[0] = GLib.Object.GetObject (arg1, false);
 		// The four ints keep their native order in Args[1] through Args[4].
-		args.Args[1] = (int) arg2;
-		args.Args[2] = (int) arg3;
-		args.Args[3] = (int) arg4;
-		args.Args[4] = (int) arg5;	
+		args.Args[1] = arg2;
+		args.Args[2] = arg3;
+		args.Args[3] = arg4;
+		args.Args[4] = arg5;	
 		    object[] parms = new object[2];
 		    parms [0] = signal._obj;
 		    parms [1] = args;

@@ -52,7 +52,7 @@ using System.Runtime.InteropServices;
 		    GtkSharp.SignalArgs args = (GtkSharp.SignalArgs) System.Activator.CreateInstance(signal._argstype);
 		// The handler reads the bool as Args[0].
 		args.Args = new object[1];
-		args.Args[0] = (bool) arg1;	
+		args.Args[0] = arg1;	
 		    object[] parms = new object[2];
 		    parms [0] = signal._obj;
 		    parms [1] = args;

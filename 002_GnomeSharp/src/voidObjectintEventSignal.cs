@@ -51,7 +51,7 @@ using System.Runtime.InteropServices;
 		    voidObjectintEventSignal signal = (voidObjectintEventSignal) _Instances[key];
 		    GtkSharp.SignalArgs args = (GtkSharp.SignalArgs) System.Activator.CreateInstance(signal._argstype);
 		args.Args = new object[2];
-		args.Args[0] = (int) arg1;
+		args.Args[0] = arg1;
 		// A null event pointer becomes a null Args[1].
 		if (arg2 == IntPtr.Zero) args.Args[1] = null;
 		else {

@@ -37,20 +37,11 @@ namespace GtkSharp {
 		{
 			Gtk.HTML o0 = (Gtk.HTML) GLib.Object.GetObject (html);
 			Gnome.PrintContext o1 = (Gnome.PrintContext) GLib.Object.GetObject (print_context);
-			double a2 = (double) (x);
-			double a3 = (double) (y);
-			double a4 = (double) (width);
-			double a5 = (double) (height);
-			_managed (o0, o1, a2, a3, a4, a5);
+			_managed (o0, o1, x, y, width, height);
 		}
 	}
 
-	/// <summary>
-	/// The static _dummy field is never read in this class.
-	/// </summary>
 	internal class HTMLSaveReceiverFnWrapper : GLib.DelegateWrapper {
-		static bool _dummy;
-
 		internal HTMLSaveReceiverFnNative NativeDelegate;
 
 		protected Gtk.HTMLSaveReceiverFn _managed;
@@ -67,9 +58,7 @@ namespace GtkSharp {
 		/// </summary>
 		public bool NativeCallback (IntPtr engine, string data, int len, IntPtr user_data)
 		{
-			IntPtr a0 = (IntPtr) (engine);
-			string a1 = data;
-			bool ret = _managed (a0, a1);
+			bool ret = _managed (engine, data);
 			return ret;
 		}
 	}
@@ -91,18 +80,11 @@ namespace GtkSharp {
 		/// </summary>
 		public void NativeCallback (ref Gtk.HTMLStream stream, int status, IntPtr user_data)
 		{
-			Gtk.HTMLStream a0 = (Gtk.HTMLStream) (stream);
-			Gtk.HTMLStreamStatus a1 = (Gtk.HTMLStreamStatus) (status);
-			_managed (a0, a1);
+			_managed (stream, (Gtk.HTMLStreamStatus) status);
 		}
 	}
 
-	/// <summary>
-	/// The static _dummy field is never read in this class.
-	/// </summary>
 	internal class HTMLStreamTypesFuncWrapper : GLib.DelegateWrapper {
-		static IntPtr _dummy;
-
 		internal HTMLStreamTypesFuncNative NativeDelegate;
 
 		protected Gtk.HTMLStreamTypesFunc _managed;
@@ -119,8 +101,7 @@ namespace GtkSharp {
 		/// </summary>
 		public IntPtr NativeCallback (ref Gtk.HTMLStream stream, IntPtr user_data)
 		{
-			Gtk.HTMLStream a0 = (Gtk.HTMLStream) (stream);
-			IntPtr ret = GLibSharp.Marshaller.StringToPtrGStrdup (_managed (a0));
+			IntPtr ret = GLibSharp.Marshaller.StringToPtrGStrdup (_managed (stream));
 			return ret;
 		}
 	}
@@ -142,10 +123,7 @@ namespace GtkSharp {
 		/// </summary>
 		public void NativeCallback (ref Gtk.HTMLStream stream, string buffer, int size, IntPtr user_data)
 		{
-			Gtk.HTMLStream a0 = (Gtk.HTMLStream) (stream);
-			string a1 = buffer;
-			int a2 = (int) (size);
-			_managed (a0, a1, a2);
+			_managed (stream, buffer, size);
 		}
 	}
 

@@ -177,7 +177,7 @@ namespace Gnome {
 	{
 		GLib.ValueArray inst_and_params = new GLib.ValueArray (1);
 		GLib.Value[] vals = new GLib.Value [1];
-		vals [0] = new GLib.Value ((GLib.Object) this);
+		vals [0] = new GLib.Value (this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
 		foreach (GLib.Value v in vals)
@@ -232,7 +232,7 @@ namespace Gnome {
 	{
 		GLib.ValueArray inst_and_params = new GLib.ValueArray (1);
 		GLib.Value[] vals = new GLib.Value [1];
-		vals [0] = new GLib.Value ((GLib.Object) this);
+		vals [0] = new GLib.Value (this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
 		foreach (GLib.Value v in vals)
@@ -286,7 +286,7 @@ namespace Gnome {
 	{
 		GLib.ValueArray inst_and_params = new GLib.ValueArray (1);
 		GLib.Value[] vals = new GLib.Value [1];
-		vals [0] = new GLib.Value ((GLib.Object) this);
+		vals [0] = new GLib.Value (this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
 		foreach (GLib.Value v in vals)
@@ -337,7 +337,7 @@ namespace Gnome {
 	{
 		GLib.ValueArray inst_and_params = new GLib.ValueArray (1);
 		GLib.Value[] vals = new GLib.Value [1];
-		vals [0] = new GLib.Value ((GLib.Object) this);
+		vals [0] = new GLib.Value (this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
 		foreach (GLib.Value v in vals)
@@ -388,7 +388,7 @@ namespace Gnome {
 	{
 		GLib.ValueArray inst_and_params = new GLib.ValueArray (1);
 		GLib.Value[] vals = new GLib.Value [1];
-		vals [0] = new GLib.Value ((GLib.Object) this);
+		vals [0] = new GLib.Value (this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
 		foreach (GLib.Value v in vals)
@@ -439,7 +439,7 @@ namespace Gnome {
 	{
 		GLib.ValueArray inst_and_params = new GLib.ValueArray (1);
 		GLib.Value[] vals = new GLib.Value [1];
-		vals [0] = new GLib.Value ((GLib.Object) this);
+		vals [0] = new GLib.Value (this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, IntPtr.Zero);
 		foreach (GLib.Value v in vals)
@@ -500,7 +500,7 @@ namespace Gnome {
 		GLib.Value ret = new GLib.Value (GLib.GType.Boolean);
 		GLib.ValueArray inst_and_params = new GLib.ValueArray (1);
 		GLib.Value[] vals = new GLib.Value [1];
-		vals [0] = new GLib.Value ((GLib.Object) this);
+		vals [0] = new GLib.Value (this);
 		inst_and_params.Append (vals [0]);
 		GLib.Object.g_signal_chain_from_overridden (inst_and_params.ArrayPtr, ret.Handle);
 		foreach (GLib.Value v in vals)
