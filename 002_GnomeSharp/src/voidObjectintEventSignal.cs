@@ -58,9 +58,6 @@ using System.Runtime.InteropServices;
 			// The Gdk.Event wraps the native pointer, so it is only valid while the signal is
 			// being emitted.
 			args.Args[1] = new Gdk.Event (arg2);
-		
-			if (args.Args[1] == null)
-				args.Args[1] = new Gdk.Event (arg2);
 		}	
 		    object[] parms = new object[2];
 		    parms [0] = signal._obj;
